@@ -15,7 +15,6 @@ using Wpf.Ui.Demo.Mvvm.Helpers;
 using Wpf.Ui.Demo.Mvvm.Views.Windows;
 using Newtonsoft.Json;
 using System.Windows.Input;
-using Downloader;
 
 namespace Wpf.Ui.Demo.Mvvm.Components
 {

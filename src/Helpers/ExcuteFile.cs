@@ -7,7 +7,6 @@ using Serilog;
 
 using CommunityToolkit.Mvvm.Messaging;
 using Wpf.Ui.Demo.Mvvm.Models;
-using AutoUpdaterDotNET;
 
 
 namespace Wpf.Ui.Demo.Mvvm.Helpers;

@@ -8,6 +8,10 @@ namespace Wpf.Ui.Demo.Mvvm.Helpers
     /// </summary>
     public static class GlobalData
     {
+        /// <summary>
+        /// 服务地址，环境变量 AIBOX_API 可改写
+        /// </summary>
+        static public readonly string ApiHost = Environment.GetEnvironmentVariable("AIBOX_API") ?? "https://api.service.example";
 
         public static bool UseUserCache
         {
@@ -29,7 +33,7 @@ namespace Wpf.Ui.Demo.Mvvm.Helpers
         /// <summary>
         /// 更新地址
         /// </summary>
-        static public readonly string UpdateXML = "https://api.service.example/update.xml";
+        static public readonly string UpdateXML = ApiHost + "/update.xml";
         /// <summary>
         /// 阿里云组织
         /// </summary>
@@ -38,7 +42,7 @@ namespace Wpf.Ui.Demo.Mvvm.Helpers
         /// <summary>
         /// 分享地址，与apiFrpHost一致
         /// </summary> 
-        static public readonly String ShareHost = "https://share.example";
+        static public readonly String ShareHost = Environment.GetEnvironmentVariable("AIBOX_SHARE") ?? "https://share.example";
 
         /// <summary>
         /// 穿透IP
@@ -64,115 +68,115 @@ namespace Wpf.Ui.Demo.Mvvm.Helpers
         /// <summary>
         /// 发布者登录
         /// </summary>
-        static public readonly string PublishUserUrl = "https://api.service.example/publish/users";
+        static public readonly string PublishUserUrl = ApiHost + "/publish/users";
 
         /// <summary>
         /// 发布者登录
         /// </summary>
-        static public readonly string LoginWxUrl = "https://api.service.example/publish/gzh/login";
+        static public readonly string LoginWxUrl = ApiHost + "/publish/gzh/login";
 
  
         /// <summary>
         /// 用户登录
         /// </summary>
-        static public readonly string UserUrl = "https://api.service.example/users";
+        static public readonly string UserUrl = ApiHost + "/users";
         /// <summary>
         /// 邀请列表/详情
         /// </summary>
-        static public readonly string inviters = "https://api.service.example/users/inviters";
+        static public readonly string inviters = ApiHost + "/users/inviters";
         /// <summary>
         /// 退出账号
         /// </summary>
-        static public readonly string UserLogout = "https://api.service.example/users/logout";
+        static public readonly string UserLogout = ApiHost + "/users/logout";
 
         /// <summary>
         /// 获取项目列表
         /// </summary>
-        static public readonly string Projects = "https://api.service.example/projects";
+        static public readonly string Projects = ApiHost + "/projects";
 
         /// <summary>
         /// 发布项目
         /// </summary>
-        static public readonly string PublishProjectUrl = "https://api.service.example/publish/project";
+        static public readonly string PublishProjectUrl = ApiHost + "/publish/project";
         static public readonly string PublishProjectUrlsAliyun = "https://v.tunnel.example/api/public/projects";
 
         /// <summary>
         /// 获取项目评论
         /// </summary>
-        static public readonly string ProjectsReview = "https://api.service.example/projects/review";
+        static public readonly string ProjectsReview = ApiHost + "/projects/review";
 
         /// <summary>
         /// 获取指定用户的项目发布列表
         /// </summary>
-        static public readonly string ProjectsUser = "https://api.service.example/publish/projects/user";
+        static public readonly string ProjectsUser = ApiHost + "/publish/projects/user";
         /// <summary>
         /// 获取指定用户的总发布数量
         /// </summary>
-        static public readonly string ProjectsNumUser = "https://api.service.example/publish/projectsnum/user";
+        static public readonly string ProjectsNumUser = ApiHost + "/publish/projectsnum/user";
 
         /// <summary>
         /// 获取已购项目列表
         /// </summary>
-        static public readonly string ProjectsBuy = "https://api.service.example/projects/buy";
+        static public readonly string ProjectsBuy = ApiHost + "/projects/buy";
 
         // API 接口地址汇总
         /// <summary>
         /// 获取模型
         /// </summary>
-        static public readonly string Models = "https://api.service.example/models";
+        static public readonly string Models = ApiHost + "/models";
         /// <summary>
         /// 发布模型
         /// </summary>
-        static public readonly string PublishModels = "https://api.service.example/publish/models";
+        static public readonly string PublishModels = ApiHost + "/publish/models";
 
-        static public readonly string UserConfig = "https://api.service.example/userconfig";
+        static public readonly string UserConfig = ApiHost + "/userconfig";
         // 获取ComfyUI
-        static public readonly string ComfyUI = "https://api.service.example/comfyui";
+        static public readonly string ComfyUI = ApiHost + "/comfyui";
         // 发布ComfyUI
-        static public readonly string publish_ComfyUI = "https://api.service.example/publish/comfyui";
+        static public readonly string publish_ComfyUI = ApiHost + "/publish/comfyui";
 
         /// <summary>
         /// 共享显卡
         /// </summary>
-        static public readonly string Gpu_Share = "https://api.service.example/Gpu";
+        static public readonly string Gpu_Share = ApiHost + "/Gpu";
         // 佣金
-        static public readonly string Commission = "https://api.service.example/commission";
+        static public readonly string Commission = ApiHost + "/commission";
         // 提现
-        static public readonly string Withdrawal = "https://api.service.example/withdrawal";
+        static public readonly string Withdrawal = ApiHost + "/withdrawal";
         /// <summary>
         /// 文件上传
         /// </summary> 
-        static public readonly string UploadFileUrl = "https://api.service.example/file/upload";
+        static public readonly string UploadFileUrl = ApiHost + "/file/upload";
 
         /// <summary>
         /// 用户支付宝记录
         /// </summary>
-        static public readonly String userpayUrl = "https://api.service.example/userpay";
+        static public readonly String userpayUrl = ApiHost + "/userpay";
 
         /// <summary>
         /// 轮询查询支付获取Token
         /// </summary>
-        static public readonly String userpay_ispay = "https://api.service.example/userpay/ispay";
+        static public readonly String userpay_ispay = ApiHost + "/userpay/ispay";
 
         /// <summary>
         /// 查询是否已开通会员
         /// </summary>
-        static public readonly String shopmember = "https://api.service.example/userpay/shopmember";
+        static public readonly String shopmember = ApiHost + "/userpay/shopmember";
 
 
         /// <summary>
         /// 软件默认Logo
         /// </summary>
-        static public readonly string Logo = "https://api.service.example/logo.png";
+        static public readonly string Logo = ApiHost + "/logo.png";
         /// <summary>
         /// 默认的项目封面
         /// </summary>
-        static public readonly string DefaultPoster = "https://api.service.example/DefaultPoster.jpg";
+        static public readonly string DefaultPoster = ApiHost + "/DefaultPoster.jpg";
 
         /// <summary>
         /// Comfyui 环境安装数据源
         /// </summary>
-        static public readonly string ComfyuiInfo = "https://share.example/comfyui.json";
+        static public readonly string ComfyuiInfo = ShareHost + "/comfyui.json";
 
         /// <summary>
         /// 支付二维码
@@ -197,7 +201,7 @@ namespace Wpf.Ui.Demo.Mvvm.Helpers
         /// <summary>
         /// 文生图H5页面
         /// </summary>
-        public static readonly string h5Url = "https://share.example/apps/index.html";
+        public static readonly string h5Url = ShareHost + "/apps/index.html";
 
 
         /// <summary>

@@ -10,7 +10,6 @@ using Wpf.Ui.Demo.Mvvm.CustomUi;
 using Wpf.Ui.Demo.Mvvm.Helpers;
 using Wpf.Ui.Demo.Mvvm.Models;
 using Wpf.Ui.Demo.Mvvm.ViewModels;
-using Wpf.Ui.Extensions;
 using MessageBox = System.Windows.MessageBox;
 
 namespace Wpf.Ui.Demo.Mvvm.Views.Pages;

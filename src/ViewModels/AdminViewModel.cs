@@ -1,0 +1,8 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace Wpf.Ui.Demo.Mvvm.ViewModels
+{
+    public partial class AdminViewModel : ObservableObject
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Wpf.Ui.Demo.Mvvm.ViewModels
+{
+    public partial class CloudPageVM : CatalogPageVM
+    {
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the WPF-UI control library: {ui:SymbolIcon Name} markup extension.
+using System.Windows.Markup;
+using Wpf.Ui.Controls;
+
+namespace Wpf.Ui.Markup;
+
+[MarkupExtensionReturnType(typeof(SymbolIcon))]
+public class SymbolIconExtension : MarkupExtension
+{
+    public SymbolIconExtension() { }
+    public SymbolIconExtension(SymbolRegular symbol) => Symbol = symbol;
+
+    [ConstructorArgument("symbol")]
+    public SymbolRegular Symbol { get; set; }
+    public bool Filled { get; set; }
+
+    public override object ProvideValue(IServiceProvider serviceProvider) => new SymbolIcon { Symbol = Symbol, Filled = Filled };
+}
