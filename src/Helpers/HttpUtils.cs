@@ -28,10 +28,11 @@ namespace Wpf.Ui.Demo.Mvvm.Helpers
         /// </summary>
         public User CurUser;
 
+        private Dictionary<string, List<ProjectItem>> _projectListMap;
         /// <summary>
-        /// 项目列表，键为列表地址
+        /// 项目列表，键为列表地址；首次使用时创建，其余接口不必加载项目类型
         /// </summary>
-        public Dictionary<string, List<ProjectItem>> ProjectListMap = new Dictionary<string, List<ProjectItem>>();
+        public Dictionary<string, List<ProjectItem>> ProjectListMap => _projectListMap ??= new Dictionary<string, List<ProjectItem>>();
 
         private async Task<string> SendAsync(HttpMethod method, string url, object body = null, string token = null)
         {
