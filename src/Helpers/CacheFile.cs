@@ -46,8 +46,9 @@ namespace Wpf.Ui.Demo.Mvvm.Helpers
         {
             try
             {
-                if (string.IsNullOrEmpty(url) || GetCachedPath(url) != null) return;
+                if (string.IsNullOrEmpty(url)) return;
                 var path = PathOf(url);
+                if (File.Exists(path)) return;
                 var bytes = await _client.GetByteArrayAsync(url);
                 Directory.CreateDirectory(CacheManager.CacheDir);
                 await File.WriteAllBytesAsync(path + ".tmp", bytes);
