@@ -112,18 +112,27 @@ namespace Wpf.Ui.Demo.Mvvm.Helpers
         }
 
         /// <summary>
-        /// 启动或停止项目：buttonInfo 为空时用第一个按钮；云端按钮打开网页；gpu 为空时停止
+        /// 启动或停止项目：buttonInfo 为空时用第一个按钮；gpu 为空时停止；启动时云端按钮打开网页
         /// </summary>
         public Task BootProjectAsync(ProjectItem project, User user, ButtonInfo buttonInfo, string gpu, string port)
         {
             var button = buttonInfo ?? project.Buttons?.FirstOrDefault();
             if (button == null) return Task.CompletedTask;
 
-            if (!string.IsNullOrEmpty(button.CloudUrl))
+            if (gpu == null)
+            {
+                Process process;
+                lock (_processes)
+                {
+                    _processes.Remove(project._id, out process);
+                }
+                process?.Kill(true);
+            }
+            else if (!string.IsNullOrEmpty(button.CloudUrl))
             {
                 openWeb(button.CloudUrl);
             }
-            else if (gpu != null)
+            else
             {
                 ExcuteFile.RunScriptOrBatchFileAsync(project, button, process =>
                 {
@@ -135,15 +144,6 @@ namespace Wpf.Ui.Demo.Mvvm.Helpers
                             _processes[project._id] = process;
                     }
                 }, gpu, port);
-            }
-            else
-            {
-                Process process;
-                lock (_processes)
-                {
-                    _processes.Remove(project._id, out process);
-                }
-                process?.Kill(true);
             }
             return Task.CompletedTask;
         }

@@ -44,15 +44,19 @@ namespace Wpf.Ui.Demo.Mvvm.Models
         public User user { get; set; }
 
         [ObservableProperty]
+        [property: JsonIgnore]
         private Visibility downloaded = Visibility.Collapsed;
 
         [ObservableProperty]
+        [property: JsonIgnore]
         private bool isChecked;
 
         [ObservableProperty]
+        [property: JsonIgnore]
         private bool isCheckEnabled = true;
 
         [ObservableProperty]
+        [property: JsonIgnore]
         private bool isMultiSelectMode;
 
         /// <summary>
