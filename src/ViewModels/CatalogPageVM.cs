@@ -28,6 +28,11 @@ namespace Wpf.Ui.Demo.Mvvm.ViewModels
             CacheManager.instance().SaveToCache("Theme", theme);
         }
 
+        /// <summary>
+        /// 当前主题是否为浅色（主题开关选中为浅色）
+        /// </summary>
+        public static bool IsLightTheme() => CacheManager.instance().GetFromCache("Theme") != "Dark";
+
         public static void ApplyTheme(string theme)
         {
             ApplicationThemeManager.Apply(theme == "Dark" ? ApplicationTheme.Dark : ApplicationTheme.Light);

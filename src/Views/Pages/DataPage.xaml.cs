@@ -60,6 +60,14 @@ namespace Wpf.Ui.Demo.Mvvm.Views.Pages
         }
 
         /// <summary>
+        /// 页面显示时开关与当前主题一致
+        /// </summary>
+        private void ThemeSwitch_Loaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            ((ToggleSwitch)sender).IsChecked = CatalogPageVM.IsLightTheme();
+        }
+
+        /// <summary>
         /// Checked means the Light theme and unchecked means Dark.
         /// </summary>
         private void ToggleSwitchSkin_Checked(object sender, System.Windows.RoutedEventArgs e)

@@ -24,7 +24,10 @@ public class FluentWindow : Window
     }
 }
 
-public class TextBlock : System.Windows.Controls.TextBlock { }
+public class TextBlock : System.Windows.Controls.TextBlock
+{
+    static TextBlock() => DefaultStyleKeyProperty.OverrideMetadata(typeof(TextBlock), new FrameworkPropertyMetadata(typeof(TextBlock)));
+}
 
 public class MenuItem : System.Windows.Controls.MenuItem { }
 
