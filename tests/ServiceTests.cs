@@ -35,11 +35,11 @@ public class ServiceTests
     [Fact]
     public async Task PosterCachedOnceAndBadUrlsSkipped()
     {
-        var url = GlobalData.ApiHost + "/comfyui.json";
+        var url = GlobalData.DefaultPoster;
         await CacheFile.instance().CacheFileAsync(url);
         var path = CacheFile.instance().GetCachedPath(url);
-        Assert.EndsWith(".json", path);
-        Assert.Contains("ai_hot_search", File.ReadAllText(path));
+        Assert.EndsWith(".jpg", path);
+        Assert.Equal(new byte[] { 0xFF, 0xD8 }, File.ReadAllBytes(path)[..2]);
 
         await CacheFile.instance().CacheFileAsync("");
         await CacheFile.instance().CacheFileAsync(GlobalData.ApiHost + "/missing.jpg");

@@ -836,6 +836,16 @@ namespace Wpf.Ui.Demo.Mvvm.Components
         }
 
         /// <summary>
+        /// 列表的 ScrollViewer 不滚动却会吞掉滚轮，交给外层页面滚动
+        /// </summary>
+        private void InnerScroll_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
+        {
+            e.Handled = true;
+            ((UIElement)((FrameworkElement)sender).Parent).RaiseEvent(
+                new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta) { RoutedEvent = MouseWheelEvent, Source = sender });
+        }
+
+        /// <summary>
         /// Clicking a hot-search tag puts it in the search box, which filters through TextChanged.
         /// </summary>
         private void ClickTab_MouseUp(object sender, MouseButtonEventArgs e)

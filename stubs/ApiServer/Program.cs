@@ -104,4 +104,7 @@ app.MapGet("/users", (HttpRequest req) =>
 
 app.MapGet("/comfyui.json", () => { lock (gate) return Json(config); });
 
+// The poster a project without its own shows: a blank placeholder beside data.json.
+app.MapGet("/DefaultPoster.jpg", () => Results.File(Path.Combine(AppContext.BaseDirectory, "DefaultPoster.jpg"), "image/jpeg"));
+
 app.Run();
