@@ -48,6 +48,7 @@ public class ZipHelper
             process.Exited += (sender, e) =>
             {
                 progressCallback?.Invoke(100);
+                process.Dispose();
                 return;
             };
             process.Start();

@@ -213,8 +213,16 @@ namespace Wpf.Ui.Demo.Mvvm.Components
 
             AutoSuggestBox.TextChanged += AutoSuggestBox_TextChanged;
 
-            // Any refresh-list event reloads this control with clearCache true.
-            EventMgr.instance().onEventRefreshList += onEventRefreshListFun;
+            // While the control is shown, any refresh-list event reloads it with clearCache true.
+            // It is unsubscribed when unloaded, so the singleton keeps no closed control alive,
+            // and an event missed meanwhile reloads it when it is shown again.
+            Loaded += (s, e) =>
+            {
+                EventMgr.instance().onEventRefreshList -= onEventRefreshListFun;
+                EventMgr.instance().onEventRefreshList += onEventRefreshListFun;
+                if (_seenRefreshCount != _refreshCount) onEventRefreshListFun(null);
+            };
+            Unloaded += (s, e) => EventMgr.instance().onEventRefreshList -= onEventRefreshListFun;
             
             // At construction ProjectList is still null, so this only fills the selection
             // dictionary.
@@ -252,8 +260,17 @@ namespace Wpf.Ui.Demo.Mvvm.Components
             }
         }
 
+        // 刷新事件总数，与本控件处理过的数比较，得知隐藏期间是否错过刷新
+        private static int _refreshCount;
+        private int _seenRefreshCount = _refreshCount;
+        static ProjectListComp()
+        {
+            EventMgr.instance().onEventRefreshList += data => _refreshCount++;
+        }
+
         private void onEventRefreshListFun(object data)
         {
+            _seenRefreshCount = _refreshCount;
             initUi(true);
         }
 
@@ -547,6 +564,7 @@ namespace Wpf.Ui.Demo.Mvvm.Components
 
                 if (myProjectList == null)
                 {
+                    MyUtils.instance().TitleProgressBar.Visibility = Visibility.Collapsed;
                     return;
                 }
 

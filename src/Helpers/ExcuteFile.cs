@@ -79,9 +79,11 @@ internal class ExcuteFile
             {
                 tempFilePath = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(Path.GetRandomFileName()) + ".ps1");
                 File.WriteAllText(tempFilePath, buttonInfo.CommandStr);
+                // 命令字符串写成的临时脚本总由 PowerShell 运行，.exe/.bat 也一样
+                startInfo.FileName = "powershell.exe";
                 startInfo.Arguments = $"-NoProfile -ExecutionPolicy Bypass -File \"{tempFilePath}\"";
             }
-            else
+            else if (startInfo.FileName == "powershell.exe")
             {
                 startInfo.Arguments = $"-NoProfile -ExecutionPolicy Bypass -File \"{buttonInfo.CommandFile}\"";
             }
@@ -260,9 +262,9 @@ internal class ExcuteFile
             };
             string tmp_cmd = @$"
                 $Env:PYTHON = ""$(Get-Location)\{python}""
-                $Env:PYTHON_BIN = ""$PYTHON\bin""
-                $Env:PYTHON_Scripts = ""$PYTHON\Scripts""
-                $Env:PYTHON_Library_Bin = ""$PYTHON\Library\bin""
+                $Env:PYTHON_BIN = ""$Env:PYTHON\bin""
+                $Env:PYTHON_Scripts = ""$Env:PYTHON\Scripts""
+                $Env:PYTHON_Library_Bin = ""$Env:PYTHON\Library\bin""
                 $Env:Path = ""$Env:PYTHON;$Env:PYTHON_BIN;$Env:PYTHON_Scripts;$Env:PYTHON_Library_Bin;$Env:Path""
 
                 $cudaPath = ""$(Get-Location)\CUDA\{useCUDA}""
@@ -364,6 +366,7 @@ internal class ExcuteFile
                     catch (Exception) { }
 
                     // 文件执行完毕，告知用户
+                    MyProcess.Dispose();
                     MyProcess = null;
                     callback?.Invoke(true);
                 };

@@ -72,6 +72,7 @@ public partial class SettingsPage : Page, INavigableView<SettingsViewModel>
         catch (Exception ex)
         {
             // 捕获登录可能出现的异常
+            MessageBox.Show(ex.Message, "复制失败");
         }
     }
     /// <summary>
@@ -167,6 +168,7 @@ public partial class SettingsPage : Page, INavigableView<SettingsViewModel>
         catch (Exception ex)
         {
             // 捕获登录可能出现的异常
+            MessageBox.Show(ex.Message, "复制失败");
         }
     }
     private void OpenInstallPath(object sender, RoutedEventArgs e)
