@@ -220,7 +220,7 @@ namespace Wpf.Ui.Demo.Mvvm.Components
             {
                 EventMgr.instance().onEventRefreshList -= onEventRefreshListFun;
                 EventMgr.instance().onEventRefreshList += onEventRefreshListFun;
-                if (_seenRefreshCount != _refreshCount) onEventRefreshListFun(null);
+                if (_seenRefreshCount != EventMgr.instance().refreshListCount) onEventRefreshListFun(null);
             };
             Unloaded += (s, e) => EventMgr.instance().onEventRefreshList -= onEventRefreshListFun;
             
@@ -260,17 +260,12 @@ namespace Wpf.Ui.Demo.Mvvm.Components
             }
         }
 
-        // 刷新事件总数，与本控件处理过的数比较，得知隐藏期间是否错过刷新
-        private static int _refreshCount;
-        private int _seenRefreshCount = _refreshCount;
-        static ProjectListComp()
-        {
-            EventMgr.instance().onEventRefreshList += data => _refreshCount++;
-        }
+        // 本控件处理过的刷新事件数，与已发出的数比较，得知隐藏期间是否错过刷新
+        private int _seenRefreshCount = EventMgr.instance().refreshListCount;
 
         private void onEventRefreshListFun(object data)
         {
-            _seenRefreshCount = _refreshCount;
+            _seenRefreshCount = EventMgr.instance().refreshListCount;
             initUi(true);
         }
 

@@ -16,12 +16,18 @@ namespace Wpf.Ui.Demo.Mvvm.Helpers
         public Action<object> onEventRefreshList;
 
         /// <summary>
+        /// 已发出的刷新项目列表事件数
+        /// </summary>
+        public int refreshListCount { get; private set; }
+
+        /// <summary>
         /// 刷新“我的”页面
         /// </summary>
         public Action onPageMy;
 
         public void emitEventRefreshList(object data)
         {
+            refreshListCount++;
             onEventRefreshList?.Invoke(data);
         }
 
