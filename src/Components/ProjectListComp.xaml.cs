@@ -49,10 +49,10 @@ namespace Wpf.Ui.Demo.Mvvm.Components
         {
             try
             {
-                if (d is ProjectListComp ProjectListComp)
+                if (d is ProjectListComp projectListComp)
                 {
                    
-                        ProjectListComp.initUi();
+                        projectListComp.initUi();
                 }
             }
             catch (Exception) {  }
@@ -163,13 +163,13 @@ namespace Wpf.Ui.Demo.Mvvm.Components
             }
         }
 
-        // 添加这个字段
+        // 各项目的选择状态（_id → 是否选中）
         private Dictionary<string, bool> _projectSelectionState = new Dictionary<string, bool>();
 
-        // 添加一个常量来标识缓存键名
+        // 选择状态的缓存键名
         private const string CACHE_KEY_SELECTED_PROJECTS = "HumanSelectedProjects";
 
-        // 添加一个字段用于跟踪批处理状态
+        // 批处理是否正在运行
         private bool _isBatchRunning = false;
         /// <summary>
         /// The button is updated directly. No PropertyChanged is raised for this property.
@@ -188,7 +188,7 @@ namespace Wpf.Ui.Demo.Mvvm.Components
             }
         }
 
-        // 添加一个方法来更新按钮文本和样式
+        // 更新批量按钮的文本和样式
         private void UpdateBatchActionButton()
         {
             if (IsBatchRunning)
@@ -229,7 +229,7 @@ namespace Wpf.Ui.Demo.Mvvm.Components
             LoadSelectionStateFromCache();
         }
 
-        // 添加这个方法来从缓存加载选择状态
+        // 从缓存加载选择状态
         private void LoadSelectionStateFromCache()
         {
             // A missing or empty cached dictionary leaves the current selection state unchanged.
@@ -288,7 +288,7 @@ namespace Wpf.Ui.Demo.Mvvm.Components
                 // Every catalogue tab reads the same published list and differs only in the filter
                 // applied afterwards.
                 var url = GlobalData.PublishProjectUrl;
-                List<ProjectItem> _projectList = null;
+                List<ProjectItem> publishedList = null;
 
                 AutoSuggestBox.PlaceholderText = "搜索项目";
                 switch (TabName)
@@ -313,39 +313,39 @@ namespace Wpf.Ui.Demo.Mvvm.Components
                                 isFirst = true;
                                 try
                                 {
-                                    var json = (string)CacheManager.instance().GetFromCache("ProjectItems");
+                                    var json = CacheManager.instance().GetFromCache("ProjectItems");
                                     if (json != null)
                                     {
                                         var cachedData = JsonConvert.DeserializeObject<Dictionary<string, List<ProjectItem>>>(json);
-                                        _projectList = cachedData.ContainsKey(url) ? cachedData[url] : null;
-                                        if (_projectList != null)
+                                        publishedList = cachedData.ContainsKey(url) ? cachedData[url] : null;
+                                        if (publishedList != null)
                                         {
-                                            HttpUtils.instance().ProjectListMap.Add(url, _projectList);
+                                            HttpUtils.instance().ProjectListMap.Add(url, publishedList);
                                         }
                                     }
                                 }
                                 catch (Exception) { }
-                                if (_projectList == null)
+                                if (publishedList == null)
                                 {
-                                    _projectList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
+                                    publishedList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
                                 }
                             }
                             else
                             {
-                                _projectList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
+                                publishedList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
                             }
 
                             // 过滤出云端项目
-                            if (_projectList != null)
+                            if (publishedList != null)
                             {
                                 // The shared project is looked up in the full list before the tab
                                 // filter. It therefore opens even when this tab would hide it.
-                                OpenSharedProject(_projectList);
+                                OpenSharedProject(publishedList);
 
                                 // Cloud keeps projects with at least one button that has a
                                 // CloudUrl. ZhuYe keeps those with at least one button without
                                 // one. A project with both kinds of button appears in both tabs.
-                                myProjectList = _projectList.Where(p => p.Status == 1 && !p.digital_human &&
+                                myProjectList = publishedList.Where(p => p.Status == 1 && !p.digital_human &&
                                                                 !p.IsComfyui && p.Buttons.Any(b => !string.IsNullOrEmpty(b.CloudUrl))).ToList();
                             }
 
@@ -366,34 +366,34 @@ namespace Wpf.Ui.Demo.Mvvm.Components
                                 isFirst = true;
                                 try
                                 {
-                                    var json = (string)CacheManager.instance().GetFromCache("ProjectItems");
+                                    var json = CacheManager.instance().GetFromCache("ProjectItems");
                                     if (json != null)
                                     {
                                         var cachedData = JsonConvert.DeserializeObject<Dictionary<string, List<ProjectItem>>>(json);
-                                        _projectList = cachedData.ContainsKey(url) ? cachedData[url] : null;
-                                        if (_projectList != null)
+                                        publishedList = cachedData.ContainsKey(url) ? cachedData[url] : null;
+                                        if (publishedList != null)
                                         {
-                                            HttpUtils.instance().ProjectListMap.Add(url, _projectList);
+                                            HttpUtils.instance().ProjectListMap.Add(url, publishedList);
                                         }
                                     }
                                 }
                                 catch (Exception) { }
-                                if (_projectList == null)
+                                if (publishedList == null)
                                 {
-                                    _projectList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
+                                    publishedList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
                                 }
                             }
                             else
                             {
-                                _projectList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
+                                publishedList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
                             }
 
-                            if (_projectList != null)
+                            if (publishedList != null)
                             {
 
-                                OpenSharedProject(_projectList);
+                                OpenSharedProject(publishedList);
 
-                                myProjectList = _projectList.Where(p => p.Status == 1 && !p.digital_human &&
+                                myProjectList = publishedList.Where(p => p.Status == 1 && !p.digital_human &&
                                                                 !p.IsComfyui && p.Buttons.Any(b => string.IsNullOrEmpty(b.CloudUrl))).ToList();
                             }
 
@@ -414,37 +414,37 @@ namespace Wpf.Ui.Demo.Mvvm.Components
                                 isFirst = true;
                                 try
                                 {
-                                    var json = (string)CacheManager.instance().GetFromCache("ProjectItems");
+                                    var json = CacheManager.instance().GetFromCache("ProjectItems");
                                     if (json != null)
                                     {
                                         var cachedData = JsonConvert.DeserializeObject<Dictionary<string, List<ProjectItem>>>(json);
-                                        _projectList = cachedData.ContainsKey(url) ? cachedData[url] : null;
+                                        publishedList = cachedData.ContainsKey(url) ? cachedData[url] : null;
 
 
-                                        if (_projectList != null)
+                                        if (publishedList != null)
                                         {
-                                            HttpUtils.instance().ProjectListMap.Add(url, _projectList);
+                                            HttpUtils.instance().ProjectListMap.Add(url, publishedList);
                                         }
                                     }
                                 }
                                 catch (Exception) { }
-                                if (_projectList == null)
+                                if (publishedList == null)
                                 {
-                                    _projectList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
+                                    publishedList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
                                 }
                             }
                             else
                             {
-                                _projectList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
+                                publishedList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
                             }
 
-                            if (_projectList != null)
+                            if (publishedList != null)
                             {
-                                OpenSharedProject(_projectList);
+                                OpenSharedProject(publishedList);
 
                                 // Workflow tab: the same rule as ZhuYe, but only IsComfyui
                                 // projects.
-                                myProjectList = _projectList.Where(p => p.Status == 1 && !p.digital_human && p.IsComfyui &&
+                                myProjectList = publishedList.Where(p => p.Status == 1 && !p.digital_human && p.IsComfyui &&
                                                                 p.Buttons.Any(b => string.IsNullOrEmpty(b.CloudUrl))).ToList();
                             }
 
@@ -465,38 +465,38 @@ namespace Wpf.Ui.Demo.Mvvm.Components
                                 isFirst = true;
                                 try
                                 {
-                                    var json = (string)CacheManager.instance().GetFromCache("ProjectItems");
+                                    var json = CacheManager.instance().GetFromCache("ProjectItems");
                                     if (json != null)
                                     {
                                         var cachedData = JsonConvert.DeserializeObject<Dictionary<string, List<ProjectItem>>>(json);
-                                        _projectList = cachedData.ContainsKey(url) ? cachedData[url] : null;
+                                        publishedList = cachedData.ContainsKey(url) ? cachedData[url] : null;
 
 
-                                        if (_projectList != null)
+                                        if (publishedList != null)
                                         {
-                                            HttpUtils.instance().ProjectListMap.Add(url, _projectList);
+                                            HttpUtils.instance().ProjectListMap.Add(url, publishedList);
                                         }
                                     }
                                 }
                                 catch (Exception) { }
-                                if (_projectList == null)
+                                if (publishedList == null)
                                 {
-                                    _projectList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
+                                    publishedList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
                                 }
                             }
                             else
                             {
-                                _projectList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
+                                publishedList = await HttpUtils.instance().GetProjects(GlobalData.PublishProjectUrl, clearCache);
                             }
 
-                            if (_projectList != null)
+                            if (publishedList != null)
                             {
                                 // Human takes every published digital_human project, whatever its
                                 // buttons or ComfyUI flag.
-                                OpenSharedProject(_projectList);
+                                OpenSharedProject(publishedList);
 
                                 // 过滤出数字人项目
-                                myProjectList = _projectList
+                                myProjectList = publishedList
                                     .Where(p => p.Status == 1 && p.digital_human)
                                     .ToList();
                             }
@@ -578,8 +578,8 @@ namespace Wpf.Ui.Demo.Mvvm.Components
                     {
                         // ComfyUI workflows count as downloaded when their folder exists under
                         // comfyui/workflow.
-                        var _aiPath = Path.Combine(aiPath, "comfyui", "workflow", item.WorkPath);
-                        if (Directory.Exists(_aiPath))
+                        var itemPath = Path.Combine(aiPath, "comfyui", "workflow", item.WorkPath);
+                        if (Directory.Exists(itemPath))
                         {
                             item.Downloaded = Visibility.Visible;
                         }
@@ -590,10 +590,10 @@ namespace Wpf.Ui.Demo.Mvvm.Components
                     }
                     else if (item.WorkPath != null)
                     {
-                        var _aiPath = Path.Combine(aiPath, item.WorkPath);
+                        var itemPath = Path.Combine(aiPath, item.WorkPath);
 
                         // A project without WorkPath never counts as downloaded.
-                        item.Downloaded = folders.Contains(_aiPath) ? Visibility.Visible : Visibility.Collapsed;
+                        item.Downloaded = folders.Contains(itemPath) ? Visibility.Visible : Visibility.Collapsed;
                     }
                     else
                     {
@@ -755,7 +755,7 @@ namespace Wpf.Ui.Demo.Mvvm.Components
                             MyUtils.instance().uiSendData.Add("projectItem", projectItem);
                         }
                         catch (Exception) { }
-                        var projectEditWindow = MyUtils.instance().windowsProviderService.Show<ProjectEditWindow>();
+                        MyUtils.instance().windowsProviderService.Show<ProjectEditWindow>();
                     }
                     else
                     {
@@ -810,9 +810,9 @@ namespace Wpf.Ui.Demo.Mvvm.Components
         {
             if (projectItem != null)
             {
-                ProjectUi modelUi = new ProjectUi(MyUtils.instance().contentDialogService.GetContentPresenter(),
+                ProjectUi projectUi = new ProjectUi(MyUtils.instance().contentDialogService.GetContentPresenter(),
                                           projectItem);
-                await modelUi.ShowAsync();
+                await projectUi.ShowAsync();
             }
         }
 
