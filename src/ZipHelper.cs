@@ -9,7 +9,7 @@ public class ZipHelper
     /// Starts extraction and returns without waiting. Progress reports 0.1 once started, 100 on
     /// exit whatever the exit code, and -1 on a start failure.
     /// </summary>
-    public static void ExtractFile2(string sourceFilePath, string destinationFolderPath, Action<double> progressCallback)
+    public static void ExtractFile(string sourceFilePath, string destinationFolderPath, Action<double> progressCallback)
     {
         try
         {   
@@ -21,11 +21,11 @@ public class ZipHelper
             string arguments = $" x \"{sourceFilePath}\" -o\"{destinationFolderPath}\" -p{pwd}";
             var fileInfo = new FileInfo(sourceFilePath);
             double fileSizeMB = (double)fileInfo.Length / 1024 / 1024;
-            bool show = false;
+            bool hideWindow = false;
             // Archives under 100 MB run with no console window; larger ones show one.
             if (fileSizeMB < 100)
             {
-                show = true;
+                hideWindow = true;
             }
 
             ProcessStartInfo startInfo = new ProcessStartInfo
@@ -34,7 +34,7 @@ public class ZipHelper
                 FileName = sevenZipPath,
                 Arguments = arguments,
                 UseShellExecute = false,
-                CreateNoWindow = show,
+                CreateNoWindow = hideWindow,
                 RedirectStandardInput = true
             };
 

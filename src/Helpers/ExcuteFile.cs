@@ -305,7 +305,6 @@ internal class ExcuteFile
             string tempFilePath = Path.Combine(Path.GetTempPath(), Path.GetFileNameWithoutExtension(Path.GetRandomFileName()) + ".ps1");
             File.WriteAllText(tempFilePath, tmp_cmd);
             startInfo.Arguments = $"-NoProfile -ExecutionPolicy Bypass -File \"{tempFilePath}\"";
-            startInfo.EnvironmentVariables["inaibox"] = "1";
             try
             {
                 myProcess = new Process { StartInfo = startInfo };

@@ -24,13 +24,13 @@ namespace Wpf.Ui.Demo.Mvvm.Helpers
                         .Sum(file => new FileInfo(file).Length);
                     if (totalSize < 1024*1024*1024)
                     {
-                        var megasize = (double)(totalSize / 1024.0 / 1024.0);
+                        var megasize = totalSize / 1024.0 / 1024.0;
                         if (totalSize <= 0) return "";
                         return $"{megasize:F2} MB";
                     }
                     else
                     {
-                        var gigabyte = (double)(totalSize / 1024.0 / 1024.0 / 1024.0);
+                        var gigabyte = totalSize / 1024.0 / 1024.0 / 1024.0;
                         return $"{gigabyte:F2} GB";
                     }
                 }
