@@ -50,7 +50,7 @@ namespace Wpf.Ui.Demo.Mvvm.Views.Pages
         {
             SettingUi settingUi = new SettingUi(MyUtils.instance().contentDialogService.GetContentPresenter());
 
-            var result = await settingUi.ShowAsync();
+            await settingUi.ShowAsync();
         }
 
         private void OpenSetting(object sender, System.Windows.Input.MouseButtonEventArgs e)

@@ -117,10 +117,7 @@ namespace Wpf.Ui.Demo.Mvvm.Views.Pages
             Wpf.Ui.Controls.Button button = sender as Wpf.Ui.Controls.Button;
             if (button != null)
             {
-                object tag = button.Tag;
-                object key = button.CommandParameter;
-
-                ViewModel.OnRun((string)key, (string)tag);
+                ViewModel.OnRun((string)button.CommandParameter, (string)button.Tag);
             }
         }
 
@@ -145,7 +142,7 @@ namespace Wpf.Ui.Demo.Mvvm.Views.Pages
                 {
                     ProjectUi projectUi = new ProjectUi(MyUtils.instance().contentDialogService.GetContentPresenter(), item);
 
-                    var result = await projectUi.ShowAsync();
+                    await projectUi.ShowAsync();
                 }
             }
         }

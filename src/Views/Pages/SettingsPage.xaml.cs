@@ -41,7 +41,7 @@ public partial class SettingsPage : Page, INavigableView<SettingsViewModel>
     private async Task OpenPrivacyCommandAsync(object sender, RoutedEventArgs e)
     {
         var uiPrivacy = new TermsOfUseContentDialog(MyUtils.instance().contentDialogService.GetContentPresenter());
-        var result = await uiPrivacy.ShowAsync();
+        await uiPrivacy.ShowAsync();
     }
     private void ClearCacheCommand(object sender, RoutedEventArgs e)
     {
