@@ -143,10 +143,7 @@ public partial class SettingsPage : Page, INavigableView<SettingsViewModel>
     /// </summary>
     private void OpenCachePath(object sender, RoutedEventArgs e)
     {
-        string cachePath = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-            GlobalData.CachePath
-        );
+        string cachePath = CacheManager.CacheDir;
         // The quotes make explorer take a path containing spaces as one argument.
         Process.Start("explorer.exe", "\"" + cachePath + "\"");
     }
