@@ -68,4 +68,11 @@ internal static class Themed
         e.SetResourceReference(p, key);
         return true;
     }
+
+    public static SolidColorBrush Frozen(Color c)
+    {
+        var b = new SolidColorBrush(c);
+        b.Freeze();
+        return b;
+    }
 }

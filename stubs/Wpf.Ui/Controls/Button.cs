@@ -20,8 +20,8 @@ public class Button : System.Windows.Controls.Button
     public ControlAppearance Appearance { get => (ControlAppearance)GetValue(AppearanceProperty); set => SetValue(AppearanceProperty, value); }
     public CornerRadius CornerRadius { get => (CornerRadius)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
 
-    private static readonly Brush AccentFallback = Frozen(Color.FromRgb(0x00, 0x5F, 0xB8));
-    private static readonly Brush DangerBrush = Frozen(Color.FromRgb(0xC4, 0x2B, 0x1C));
+    private static readonly Brush AccentFallback = Themed.Frozen(Color.FromRgb(0x00, 0x5F, 0xB8));
+    private static readonly Brush DangerBrush = Themed.Frozen(Color.FromRgb(0xC4, 0x2B, 0x1C));
 
     private void ApplyAppearance()
     {
@@ -36,12 +36,5 @@ public class Button : System.Windows.Controls.Button
         else if (!Themed.Bind(this, BackgroundProperty, "AccentTextFillColorPrimaryBrush")) Background = AccentFallback;
         Foreground = Brushes.White;
         BorderBrush = Brushes.Transparent;
-    }
-
-    private static Brush Frozen(Color c)
-    {
-        var b = new SolidColorBrush(c);
-        b.Freeze();
-        return b;
     }
 }

@@ -44,8 +44,6 @@ public class ContentDialog : ContentControl
         return _result.Task;
     }
 
-    public void Hide() => Close(ContentDialogResult.None);
-
     public override void OnApplyTemplate()
     {
         base.OnApplyTemplate();
